@@ -39,6 +39,8 @@ public sealed class ContextMenuBuilder
         e.MenuItems.Add(CreateNavigationItem("Главная", "/"));
         e.MenuItems.Add(CreateNavigationItem("Популярное", "/popular"));
         e.MenuItems.Add(CreateNavigationItem("Каталог", "/catalog"));
+
+        if (Program.IsDebug) e.MenuItems.Add(CreateDevToolsItem());
     }
 
     private CoreWebView2ContextMenuItem CreateSeparator()
