@@ -1,3 +1,4 @@
+using System.Runtime.InteropServices;
 using System.Windows;
 
 namespace Meldavik;
@@ -15,8 +16,17 @@ public sealed partial class ErrorWindow : Window
 
     private void OnCopy(object sender, RoutedEventArgs e)
     {
-        // Clipboard.SetText can throw if another process holds the clipboard.
-        Clipboard.SetText(ErrorTextBox.Text);
+        // Clipboard.SetText throws if another process holds the clipboard; the user is told and can
+        // try again.
+        try
+        {
+            Clipboard.SetText(ErrorTextBox.Text);
+        }
+        catch (ExternalException)
+        {
+            MessageBox.Show(this, "Не удалось скопировать: буфер обмена занят другой программой.", "Ошибка",
+                MessageBoxButton.OK, MessageBoxImage.Warning);
+        }
     }
 
     private void OnClose(object sender, RoutedEventArgs e)
