@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
+using Meldavik.Extensions;
 using Velopack;
 using Velopack.Sources;
 
@@ -32,11 +33,8 @@ public sealed class UpdateService
                 return null;
             }
 
-            // Failures are swallowed, leaving the previous _updateInfo in place.
+            // A failure reaches the caller and leaves the previous _updateInfo in place.
             _updateInfo = await _updateManager.CheckForUpdatesAsync();
-        }
-        catch (Exception)
-        {
         }
         finally
         {
@@ -65,8 +63,9 @@ public sealed class UpdateService
             // On success this restarts the process, so the finally block may not run.
             _updateManager.ApplyUpdatesAndRestart(_updateInfo);
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            ErrorDialog.Show(ex, "Не удалось установить обновление.");
         }
         finally
         {
@@ -79,7 +78,15 @@ public sealed class UpdateService
     /// </summary>
     public async Task CheckUpdatesOnStartup()
     {
-        var update = await CheckUpdateAsync();
+        UpdateInfo update;
+        try
+        {
+            update = await CheckUpdateAsync();
+        }
+        catch (Exception)
+        {
+            return;
+        }
 
         if (update == null)
         {
@@ -111,7 +118,16 @@ public sealed class UpdateService
             return;
         }
 
-        var update = await CheckUpdateAsync();
+        UpdateInfo update;
+        try
+        {
+            update = await CheckUpdateAsync();
+        }
+        catch (Exception ex)
+        {
+            ErrorDialog.Show(ex, "Не удалось проверить обновления.");
+            return;
+        }
 
         if (update == null)
         {
