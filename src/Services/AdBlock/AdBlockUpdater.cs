@@ -28,9 +28,9 @@ public sealed class AdBlockUpdater
     }
 
     /// <summary>
-    /// A failed download is logged and leaves the file and the rules as they were.
+    /// A failed download is logged, leaves the file and the rules as they were and returns false.
     /// </summary>
-    public async Task UpdateAsync()
+    public async Task<bool> UpdateAsync()
     {
         string rules;
         try
@@ -40,12 +40,13 @@ public sealed class AdBlockUpdater
         catch (Exception ex)
         {
             _logger.LogWarning(ex, "Ad-block rules could not be downloaded from {RulesUri}", RulesUri);
-            return;
+            return false;
         }
 
         // PathOptions creates no folder.
         Directory.CreateDirectory(Path.GetDirectoryName(PathOptions.AdBlockRules));
         await File.WriteAllTextAsync(PathOptions.AdBlockRules, rules);
         _adBlockService.Reload();
+        return true;
     }
 }

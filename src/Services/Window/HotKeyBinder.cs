@@ -111,13 +111,13 @@ public sealed class HotKeyBinder
 
         if (result == MessageBoxResult.Yes)
         {
-            await _adBlockUpdater.UpdateAsync();
+            var updated = await _adBlockUpdater.UpdateAsync();
 
             MessageBox.Show(
-                "Правила AdBlock обновлены.",
+                updated ? "Правила AdBlock обновлены." : "Не удалось обновить правила AdBlock.",
                 "AdBlock",
                 MessageBoxButton.OK,
-                MessageBoxImage.Information
+                updated ? MessageBoxImage.Information : MessageBoxImage.Warning
             );
         }
     }
