@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Meldavik;
 using Meldavik.Extensions;
 using Meldavik.Services;
 using Meldavik.Services.AdBlock;

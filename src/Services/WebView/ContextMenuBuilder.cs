@@ -12,9 +12,9 @@ namespace Meldavik.Services.WebView;
 /// </summary>
 public sealed class ContextMenuBuilder
 {
-    private Microsoft.Web.WebView2.Wpf.WebView2 _webView;
+    private WebView2 _webView;
 
-    public void Attach(Microsoft.Web.WebView2.Wpf.WebView2 webView)
+    public void Attach(WebView2 webView)
     {
         _webView = webView;
         // CoreWebView2 must already exist, so this can only be called after the control is
@@ -54,7 +54,7 @@ public sealed class ContextMenuBuilder
         out CoreWebView2ContextMenuItem item
     )
     {
-        item = (original.FirstOrDefault(x => x.Name == name));
+        item = original.FirstOrDefault(x => x.Name == name);
         return item != null;
     }
 
@@ -67,10 +67,10 @@ public sealed class ContextMenuBuilder
         {
             // Deferred to the dispatcher; the returned Task is not awaited, so its faults are
             // unobserved.
-            _webView.Dispatcher.BeginInvoke((Action)(() =>
+            _webView.Dispatcher.BeginInvoke(() =>
             {
                 onClick();
-            }));
+            });
         };
 
         return item;
@@ -80,10 +80,9 @@ public sealed class ContextMenuBuilder
     {
         return CreateCustomItem(label, () =>
         {
-            var currentSource = _webView.Source;
             // Keeps only scheme, host and port, so the entries always go to the current local
             // server's root paths.
-            var baseUrl = currentSource.GetLeftPart(UriPartial.Authority);
+            var baseUrl = _webView.Source.GetLeftPart(UriPartial.Authority);
 
             _webView.Source = new Uri(baseUrl + path);
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Meldavik.Services.WebView;
 using Microsoft.Web.WebView2.Core;
 
 namespace Meldavik.Services.WebView;

@@ -29,7 +29,7 @@ public sealed class PositionService
                 Height = window.Height,
                 Left = window.Left,
                 Top = window.Top,
-                Maximized = (window.WindowState == WindowState.Maximized)
+                Maximized = window.WindowState == WindowState.Maximized
             };
 
             var json = JsonSerializer.Serialize(pos, JsonOptions);
