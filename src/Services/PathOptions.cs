@@ -6,12 +6,12 @@ namespace Meldavik.Services;
 public static class PathOptions
 {
     /// <summary>
-    /// With no folder name this resolves to the app folder itself under LocalApplicationData.
+    /// With no name this resolves to the app folder itself under LocalApplicationData.
     /// </summary>
-    private static string ApplicationPath(string folderName = null)
+    private static string ApplicationPath(string name = null)
     {
         var dir = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-        return Path.Join(dir, "Meldavik", folderName);
+        return Path.Join(dir, "Meldavik", name);
     }
 
     /// <summary>

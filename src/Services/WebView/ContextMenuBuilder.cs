@@ -30,9 +30,9 @@ public sealed class ContextMenuBuilder
 
         // Built-in items are reused by name and skipped when absent, e.g. on pages with no back
         // history.
-        if (TryCreateMenuItem(original, "back", out var back)) e.MenuItems.Add(back);
-        if (TryCreateMenuItem(original, "forward", out var forward)) e.MenuItems.Add(forward);
-        if (TryCreateMenuItem(original, "reload", out var reload)) e.MenuItems.Add(reload);
+        if (TryFindMenuItem(original, "back", out var back)) e.MenuItems.Add(back);
+        if (TryFindMenuItem(original, "forward", out var forward)) e.MenuItems.Add(forward);
+        if (TryFindMenuItem(original, "reload", out var reload)) e.MenuItems.Add(reload);
 
         e.MenuItems.Add(CreateSeparator());
 
@@ -49,7 +49,7 @@ public sealed class ContextMenuBuilder
             CoreWebView2ContextMenuItemKind.Separator);
     }
 
-    private static bool TryCreateMenuItem(
+    private static bool TryFindMenuItem(
         List<CoreWebView2ContextMenuItem> original, string name,
         out CoreWebView2ContextMenuItem item
     )
